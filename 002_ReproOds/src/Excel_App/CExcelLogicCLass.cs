@@ -1,0 +1,1 @@
+namespace Excel_App { }
