@@ -72,7 +72,7 @@ namespace ReproOds
             this.lblConnect_Ttl.ForeColor = System.Drawing.SystemColors.WindowText;
             this.lblConnect_Ttl.Location = new System.Drawing.Point(12, 103);
             this.lblConnect_Ttl.Name = "lblConnect_Ttl";
-            this.lblConnect_Ttl.Size = new System.Drawing.Size(99, 16);
+            this.lblConnect_Ttl.Size = new System.Drawing.Size(99, 20);
             this.lblConnect_Ttl.TabIndex = 1;
             this.lblConnect_Ttl.Text = "1. Connect";
             // 
@@ -94,7 +94,7 @@ namespace ReproOds
             this.lblRdEEP_Ttl.ForeColor = System.Drawing.SystemColors.WindowText;
             this.lblRdEEP_Ttl.Location = new System.Drawing.Point(12, 128);
             this.lblRdEEP_Ttl.Name = "lblRdEEP_Ttl";
-            this.lblRdEEP_Ttl.Size = new System.Drawing.Size(147, 16);
+            this.lblRdEEP_Ttl.Size = new System.Drawing.Size(147, 20);
             this.lblRdEEP_Ttl.TabIndex = 3;
             this.lblRdEEP_Ttl.Text = "2. Read EEPDATA";
             // 
@@ -104,7 +104,7 @@ namespace ReproOds
             this.lblWrEEP_Ttl.ForeColor = System.Drawing.SystemColors.WindowText;
             this.lblWrEEP_Ttl.Location = new System.Drawing.Point(12, 155);
             this.lblWrEEP_Ttl.Name = "lblWrEEP_Ttl";
-            this.lblWrEEP_Ttl.Size = new System.Drawing.Size(147, 16);
+            this.lblWrEEP_Ttl.Size = new System.Drawing.Size(147, 20);
             this.lblWrEEP_Ttl.TabIndex = 4;
             this.lblWrEEP_Ttl.Text = "3. Write EEPDATA";
             // 
@@ -114,7 +114,7 @@ namespace ReproOds
             this.lblChkEEP_Ttl.ForeColor = System.Drawing.SystemColors.WindowText;
             this.lblChkEEP_Ttl.Location = new System.Drawing.Point(12, 182);
             this.lblChkEEP_Ttl.Name = "lblChkEEP_Ttl";
-            this.lblChkEEP_Ttl.Size = new System.Drawing.Size(165, 16);
+            this.lblChkEEP_Ttl.Size = new System.Drawing.Size(165, 20);
             this.lblChkEEP_Ttl.TabIndex = 5;
             this.lblChkEEP_Ttl.Text = "4. Check EEPDATA";
             // 
@@ -124,7 +124,7 @@ namespace ReproOds
             this.lblRecon_Ttl.ForeColor = System.Drawing.SystemColors.WindowText;
             this.lblRecon_Ttl.Location = new System.Drawing.Point(12, 209);
             this.lblRecon_Ttl.Name = "lblRecon_Ttl";
-            this.lblRecon_Ttl.Size = new System.Drawing.Size(130, 16);
+            this.lblRecon_Ttl.Size = new System.Drawing.Size(130, 20);
             this.lblRecon_Ttl.TabIndex = 6;
             this.lblRecon_Ttl.Text = "5. Reconnect";
             // 
@@ -134,7 +134,7 @@ namespace ReproOds
             this.lblZeroRst_Ttl.ForeColor = System.Drawing.SystemColors.WindowText;
             this.lblZeroRst_Ttl.Location = new System.Drawing.Point(12, 236);
             this.lblZeroRst_Ttl.Name = "lblZeroRst_Ttl";
-            this.lblZeroRst_Ttl.Size = new System.Drawing.Size(130, 16);
+            this.lblZeroRst_Ttl.Size = new System.Drawing.Size(130, 20);
             this.lblZeroRst_Ttl.TabIndex = 7;
             this.lblZeroRst_Ttl.Text = "6. Zero Reset";
             // 
@@ -144,7 +144,7 @@ namespace ReproOds
             this.lblReRdEEP_Ttl.ForeColor = System.Drawing.SystemColors.WindowText;
             this.lblReRdEEP_Ttl.Location = new System.Drawing.Point(12, 263);
             this.lblReRdEEP_Ttl.Name = "lblReRdEEP_Ttl";
-            this.lblReRdEEP_Ttl.Size = new System.Drawing.Size(156, 16);
+            this.lblReRdEEP_Ttl.Size = new System.Drawing.Size(156, 20);
             this.lblReRdEEP_Ttl.TabIndex = 8;
             this.lblReRdEEP_Ttl.Text = "7. Read EEPDATA";
             // 

@@ -12,7 +12,7 @@ using LibFile;
 using LibTool;
 using Microsoft.VisualBasic.FileIO;
 using DrvVi2Api;
-using XMLConstructure.SettingXMLParser;
+using static XMLConstructure.SettingXMLParser;
 
 namespace ReproOds
 {
