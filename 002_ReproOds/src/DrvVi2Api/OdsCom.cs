@@ -642,8 +642,11 @@ namespace DrvVi2Api
             // 通信を切断します
             Close();
 
-            // 実行ステータスを完了にします
-            _CmdExecSts = CmdExecSts.EXECSTS_FIN;
+            // エラーでなければ実行ステータスを完了にします
+            if (_CmdExecSts != CmdExecSts.EXECSTS_ERR)
+            {
+                _CmdExecSts = CmdExecSts.EXECSTS_FIN;
+            }
         }
 
 //------------------------ 共通通信処理
