@@ -156,6 +156,11 @@ namespace Tests
             Field(target.GetType(), name).SetValue(target, value);
         }
 
+        public static void SetStatic(Type type, string name, object value)
+        {
+            Field(type, name).SetValue(null, value);
+        }
+
         public static object Call(object target, string name, params object[] args)
         {
             try
