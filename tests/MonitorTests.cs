@@ -17,14 +17,26 @@ namespace Tests
         private const int WM_DEVICECHANGE = 537;
 
         /// <summary>A sandbox that also holds the programs, so that ./ReproOds.exe can start.</summary>
-        private static Sandbox WithPrograms()
+        private static Sandbox WithPrograms(bool withSetting = true)
         {
-            Sandbox box = new Sandbox();
+            Sandbox box = new Sandbox(withSetting);
             foreach (string file in Directory.GetFiles(Sandbox.AppFolder).Where(f => Path.GetFileName(f) != "Setting.xml"))
             {
                 File.Copy(file, Path.Combine(box.Folder, Path.GetFileName(file)));
             }
             return box;
+        }
+
+        /// <summary>
+        /// The monitor, copied as Monitor.exe: this test process has loaded ObservingODSRepro.exe,
+        /// which under Mono counts as a copy of the program already running.
+        /// </summary>
+        private static string Monitor(Sandbox box)
+        {
+            string monitor = Path.Combine(box.Folder, "Monitor.exe");
+            File.Copy(Path.Combine(Sandbox.AppFolder, "ObservingODSRepro.exe"), monitor);
+            File.Copy(Path.Combine(Sandbox.AppFolder, "ObservingODSRepro.exe.config"), monitor + ".config");
+            return monitor;
         }
 
         /// <summary>
@@ -61,24 +73,31 @@ namespace Tests
         [Fact]
         public void Start_SecondCopyExitsSilently()
         {
-            // Mono names every managed process mono-sgen, so the copy already running is a
-            // process that bears the program's name, as IsDualStart matches by name alone.
-            using (Sandbox box = new Sandbox())
+            using (Sandbox box = WithPrograms())
             {
-                string running = Path.Combine(box.Folder, "ObservingODSRepro");
-                File.Copy("/bin/sleep", running);
-                using (Process first = Process.Start(running, "60"))
-                using (Process second = Programs.Start("ObservingODSRepro.exe", box.Folder))
+                string monitor = Monitor(box);
+                // The copy already running: the program itself, then any process of its name.
+                string named = Path.Combine(box.Folder, "Monitor");
+                File.Copy("/bin/sleep", named);
+                foreach (Func<Process> startFirst in new Func<Process>[] { () => Programs.Start(monitor, box.Folder), () => Process.Start(named, "60") })
                 {
-                    try
+                    using (Process first = startFirst())
                     {
-                        Assert.True(second.WaitForExit(20000));
-                        Assert.Equal(0, second.ExitCode);
-                        Assert.Equal("", Programs.XDoTool("search --name \"^Error$\""));
-                    }
-                    finally
-                    {
-                        first.Kill();
+                        try
+                        {
+                            Thread.Sleep(3000);
+                            using (Process second = Programs.Start(monitor, box.Folder))
+                            {
+                                Assert.True(second.WaitForExit(20000));
+                                Assert.Equal(0, second.ExitCode);
+                            }
+                            Assert.False(first.HasExited);
+                            Assert.Equal("", Programs.XDoTool("search --name \"^Error$\""));
+                        }
+                        finally
+                        {
+                            first.Kill();
+                        }
                     }
                 }
             }
@@ -89,13 +108,13 @@ namespace Tests
         {
             foreach (string setting in new[] { null, "<SETTING><RetryCount>three</RetryCount></SETTING>" })
             {
-                using (Sandbox box = new Sandbox(withSetting: false))
+                using (Sandbox box = WithPrograms(withSetting: false))
                 {
                     if (setting != null)
                     {
                         File.WriteAllText(box.Setting, setting);
                     }
-                    using (Process monitor = Programs.Start("ObservingODSRepro.exe", box.Folder))
+                    using (Process monitor = Programs.Start(Monitor(box), box.Folder))
                     {
                         string dialog = Programs.XDoTool("search --sync --name \"^Error$\"");
                         Assert.NotEqual("", dialog);

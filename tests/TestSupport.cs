@@ -179,12 +179,12 @@ namespace Tests
         }
     }
 
-    /// <summary>Starts a program of the output folder under Mono, as the README does.</summary>
+    /// <summary>Starts programs under Mono, as the README does.</summary>
     public static class Programs
     {
         public static Process Start(string exe, string folder)
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(Sandbox.AppFolder, exe) + "\"");
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\"");
             info.WorkingDirectory = folder;
             info.UseShellExecute = false;
             info.EnvironmentVariables["WMI_DIR"] = folder;

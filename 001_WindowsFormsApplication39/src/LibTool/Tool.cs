@@ -45,8 +45,14 @@ namespace LibTool
             // The count includes this process itself, so more than one means another copy is
             // running. Matching is by process name only, so any program with the same executable
             // name also counts.
-            Process[] localByName = Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName);
-            if (localByName.Length > 1)
+            Process current = Process.GetCurrentProcess();
+            Process[] localByName = Process.GetProcessesByName(current.ProcessName);
+            // A runtime host such as Mono names the other copies after itself, so those count when
+            // they have loaded a file of this program's name.
+            string strHost = System.IO.Path.GetFileNameWithoutExtension(current.MainModule.FileName);
+            int nHosted = (strHost == current.ProcessName) ? 0 : Array.FindAll(Process.GetProcessesByName(strHost),
+                p => p.Id != current.Id && HasModule(p, current.ProcessName + ".exe")).Length;
+            if (localByName.Length + nHosted > 1)
             {
                 return true;
             }
@@ -54,6 +60,23 @@ namespace LibTool
             return false;
         }
 
+
+		private static bool HasModule(Process p, string strModule)
+		{
+			try
+			{
+				foreach (ProcessModule m in p.Modules)
+				{
+					if (m.ModuleName == strModule) return true;
+				}
+			}
+			catch (Exception ex)
+			{
+				// Another user's process cannot be read.
+				Trace.WriteLine(ex.Message);
+			}
+			return false;
+		}
 
 		/// <summary>
 		/// プロセス検索
