@@ -116,12 +116,23 @@ namespace Tests
                     }
                     using (Process monitor = Programs.Start(Monitor(box), box.Folder))
                     {
-                        string dialog = Programs.XDoTool("search --sync --name \"^Error$\"");
-                        Assert.NotEqual("", dialog);
-                        Assert.False(monitor.HasExited);
-                        Programs.XDoTool("windowfocus --sync " + dialog.Split('\n')[0] + " key Return");
-                        Assert.True(monitor.WaitForExit(20000));
-                        Assert.Equal(0, monitor.ExitCode);
+                        try
+                        {
+                            string dialog = Programs.XDoTool("search --sync --name \"^Error$\"");
+                            Assert.NotEqual("", dialog);
+                            Assert.False(monitor.HasExited);
+                            // OK is pressed until the dialog takes it.
+                            for (int i = 0; i < 20 && !monitor.WaitForExit(1000); i++)
+                            {
+                                Programs.XDoTool("windowfocus --sync " + dialog.Split('\n')[0] + " key Return");
+                            }
+                            Assert.True(monitor.HasExited);
+                            Assert.Equal(0, monitor.ExitCode);
+                        }
+                        finally
+                        {
+                            if (!monitor.HasExited) monitor.Kill();
+                        }
                     }
                 }
             }

@@ -259,17 +259,14 @@ namespace Tests
                     {
                         string window = Programs.XDoTool("search --sync --name \"^ODS Repro$\"").Split('\n')[0];
                         Thread.Sleep(1000);
-                        // Start Repro sits at (12, 35) in the client area, below the menu.
-                        Programs.XDoTool("mousemove --window " + window + " 100 60 click 1");
                         string logFile = Path.Combine(box.Folder, "ErrorLog.txt");
                         for (int i = 0; i < 100 && !(File.Exists(logFile) && File.ReadAllText(logFile).Contains("DLL")); i++)
                         {
+                            // Each open dialog is answered; with none, Start Repro (at (12, 35) in
+                            // the client area, below the menu) is clicked.
                             string dialog = Programs.XDoTool("search --name \"^(Information|Error)$\"");
-                            if (dialog != "")
-                            {
-                                Programs.XDoTool("windowfocus --sync " + dialog.Split('\n')[0] + " key Return");
-                            }
-                            Thread.Sleep(200);
+                            Programs.XDoTool(dialog != "" ? "windowfocus --sync " + dialog.Split('\n')[0] + " key Return" : "mousemove --window " + window + " 100 60 click 1");
+                            Thread.Sleep(300);
                         }
                         Assert.EndsWith("Error:Failed To Read the DLL File.", ErrorLog(box).Last());
                     }
