@@ -20,10 +20,7 @@ namespace Tests
         private static Sandbox WithPrograms(bool withSetting = true)
         {
             Sandbox box = new Sandbox(withSetting);
-            foreach (string file in Directory.GetFiles(Sandbox.AppFolder).Where(f => Path.GetFileName(f) != "Setting.xml"))
-            {
-                File.Copy(file, Path.Combine(box.Folder, Path.GetFileName(file)));
-            }
+            box.CopyPrograms();
             return box;
         }
 

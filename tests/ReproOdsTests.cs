@@ -248,11 +248,7 @@ namespace Tests
             // Started as a program from a folder that lacks libDDL2Dll.so; xdotool answers it.
             using (Sandbox box = new Sandbox())
             {
-                foreach (string file in Directory.GetFiles(Sandbox.AppFolder).Where(f => !f.EndsWith("libDDL2Dll.so")))
-                {
-                    File.Copy(file, Path.Combine(box.Folder, Path.GetFileName(file)), true);
-                }
-                File.Copy(Path.Combine(Sandbox.AppFolder, "Setting.xml"), box.Setting, true);
+                box.CopyPrograms("libDDL2Dll.so");
                 using (var program = Programs.Start(Path.Combine(box.Folder, "ReproOds.exe"), box.Folder))
                 {
                     try

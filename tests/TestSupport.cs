@@ -39,6 +39,15 @@ namespace Tests
             Environment.SetEnvironmentVariable("WMI_DIR", Folder);
         }
 
+        /// <summary>Copies the programs and their files beside the settings, less the one named.</summary>
+        public void CopyPrograms(string leaveOut = null)
+        {
+            foreach (string file in Directory.GetFiles(AppFolder).Where(f => Path.GetFileName(f) != "Setting.xml" && Path.GetFileName(f) != leaveOut))
+            {
+                File.Copy(file, Path.Combine(Folder, Path.GetFileName(file)));
+            }
+        }
+
         public string EcuFile { get { return Path.Combine(Folder, "ecu.txt"); } }
 
         public string Setting { get { return Path.Combine(Folder, "Setting.xml"); } }
