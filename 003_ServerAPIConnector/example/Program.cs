@@ -27,7 +27,7 @@ namespace ServerAPIConnectorExample
             Console.WriteLine("[2] Encrypted log");
             string logFolder = args.Length > 0 ? args[0] : "log";
             string logFile = Path.Combine(logFolder, "ServerAPIConnector.log");
-            Utility.SetLogPath(logFolder);
+            Utility.SetLogPath(Path.GetFullPath(logFolder));
             Console.WriteLine("  {0}: {1} bytes", logFile, File.Exists(logFile) ? new FileInfo(logFile).Length : 0);
             Utility.LogStart("example start");
             Utility.Log("example log line");
