@@ -85,6 +85,9 @@ namespace Tests
                     Assert.Equal(CmdExecSts.EXECSTS_ERR, WaitEnd(com));
                     Thread.Sleep(100);
                     Assert.Equal(CmdExecSts.EXECSTS_ERR, com.OdsCom_GetCmdExecSts());
+                    // Each error end stops the polling and closes the port.
+                    Assert.False(Private.Get<System.Timers.Timer>(com, "tmrConn").Enabled);
+                    Assert.False(com.CommGetCommFlag());
                 }
             }
         }

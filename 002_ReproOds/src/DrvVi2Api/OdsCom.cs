@@ -168,8 +168,7 @@ namespace DrvVi2Api
         // ゼロ点書込みモード取得
         public ZeroMode OdsCom_GetZeroMode()
         {
-            // This returns _ZeroMode, which nothing in this class assigns; EepromZeroStart uses
-            // its parameter directly.
+            // The mode of the last zero write that EepromZeroStart started.
             return ((ZeroMode)_ZeroMode);
         }
 
@@ -509,6 +508,10 @@ namespace DrvVi2Api
 	        }
             else
 	        {
+                // 通信用のタイマを停止し、通信を切断します
+                EepromTimerStop();
+                Close();
+
                 // 実行ステータスをエラーにします(暫定対策)
                 _CmdExecSts = CmdExecSts.EXECSTS_ERR;
 	        }
@@ -532,6 +535,7 @@ namespace DrvVi2Api
 
             // コマンド種別をゼロ点書き込みにします
             _CommandType = CommandType.EEPROM_COMM_ZERO;
+            _ZeroMode = zrMode;
 
             // 通信用のタイマを起動します
             EepromTimerStart();
@@ -699,6 +703,7 @@ namespace DrvVi2Api
             {
                 // 切断を行います
                 DDL2DLL_Close(mhComm);
+                mhComm = IntPtr.Zero;
 
                 blnRes = true;
 
