@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using DrvVi2Api;
+using LibTool;
 using ReproOds;
 using Xunit;
 
@@ -29,6 +30,7 @@ namespace Tests
             public Repro(Dialogs dialogs)
             {
                 Dialogs = dialogs;
+                File.Delete(LogFile);
                 Form = new frmMain();
                 Form.Show();
                 for (int row = 0; row < Rows.Length; row++)
@@ -57,9 +59,12 @@ namespace Tests
             }
         }
 
-        private static string[] ErrorLog(Sandbox box)
+        /// <summary>The error log, which the program keeps in its own folder.</summary>
+        private static readonly string LogFile = Tool.GetAppFolder() + "ErrorLog.txt";
+
+        private static string[] ErrorLog()
         {
-            return File.ReadAllLines(Path.Combine(box.Folder, "ErrorLog.txt"));
+            return File.ReadAllLines(LogFile);
         }
 
         [Fact]
@@ -89,10 +94,26 @@ namespace Tests
                 using (Repro repro = new Repro(new Dialogs()))
                 {
                     Assert.Equal(new[] { "Could not Find the APL Setting File.", "Could not Find the ECU Target Definition File." }, repro.Dialogs.Texts);
-                    string[] log = ErrorLog(box);
+                    string[] log = ErrorLog();
                     Assert.Equal(2, log.Length);
                     Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d Error:Could not Find the APL Setting File\.$", log[0]);
                     Assert.EndsWith("Error:Could not Find the ECU Target Definition File.", log[1]);
+                }
+            }
+        }
+
+        [Fact]
+        public void Start_TableWithoutIds_ShowsErrorAndCoversNoEcu()
+        {
+            using (Sandbox box = new Sandbox())
+            {
+                File.WriteAllText(Path.Combine(box.Folder, "Ship", "CKROMID4_Target.xml"), "<CKROMID4></CKROMID4>");
+                using (Repro repro = new Repro(new Dialogs()))
+                {
+                    Assert.Equal(new[] { "Could not Find the ECU Target Definition File." }, repro.Dialogs.Texts);
+                    box.WriteEcu(Sandbox.Image(2, 0x1A2B));
+
+                    repro.Run("Connected ECU is Not Covered.");
                 }
             }
         }
@@ -156,12 +177,12 @@ namespace Tests
                 repro.Run("An Error Occurred on Connection.");
 
                 Assert.Contains("2:NG", repro.RowTexts);
-                Assert.EndsWith("Error:An Error Occurred on Connection.", ErrorLog(box).Last());
+                Assert.EndsWith("Error:An Error Occurred on Connection.", ErrorLog().Last());
             }
         }
 
         [Fact]
-        public void StartRepro_EcuNotInTable_IsNotCovered()
+        public void StartRepro_EcuNotInTableOrItsCsvShort_WritesNothing()
         {
             using (Sandbox box = new Sandbox())
             using (Repro repro = new Repro(new Dialogs()))
@@ -173,6 +194,17 @@ namespace Tests
 
                 Assert.Contains("2:9999", repro.RowTexts);
                 Assert.DoesNotContain(repro.RowTexts, t => t.StartsWith("3:"));
+                Assert.Equal(ecu, box.ReadEcu());
+
+                string csv = Path.Combine(box.Folder, "Ship", "1A2B.csv");
+                File.WriteAllLines(csv, File.ReadAllLines(csv).Take(50));
+                ecu = Sandbox.Image(2, 0x1A2B);
+                box.WriteEcu(ecu);
+
+                repro.Run("Failed To Read Data From the EEPROM Data File.");
+
+                Assert.Equal(CommandType.EEPROM_COMM_READ, repro.OdsCom.OdsCom_GetCmdType());
+                Thread.Sleep(500);
                 Assert.Equal(ecu, box.ReadEcu());
             }
         }
@@ -194,8 +226,28 @@ namespace Tests
                     Assert.Equal(3, repro.RowTexts.Count(t => t == "4:NG"));
                     Assert.Equal(3, repro.RowTexts.Count(t => t == "3:OK"));
                     Assert.DoesNotContain("5:OK", repro.RowTexts);
-                    Assert.EndsWith("Error:Failed To Matching the Wrote EEPROM Data.", ErrorLog(box).Last());
+                    Assert.EndsWith("Error:Failed To Matching the Wrote EEPROM Data.", ErrorLog().Last());
                 }
+            }
+        }
+
+        [Fact]
+        public void StartRepro_EcuOffAtReconnect_EndsBeforeZeroReset()
+        {
+            using (Sandbox box = new Sandbox())
+            using (Repro repro = new Repro(new Dialogs()))
+            {
+                box.WriteEcu(Sandbox.Image(2, 0x1A2B));
+                // The ECU stays off after the restart that the dialog asks for.
+                repro.Dialogs.On("Please Restart the ECU.(IGN OFF → ON)", () => File.Delete(box.EcuFile));
+
+                repro.Run("Failed To Establish Connection.");
+                Thread.Sleep(300);
+                Application.DoEvents();
+
+                Assert.Equal(new[] { "Please Start the ECU.(IGN ON)", "Please Restart the ECU.(IGN OFF → ON)", "Failed To Establish Connection." }, repro.Dialogs.Texts);
+                Assert.Equal("5:NG", repro.RowTexts.Last());
+                Assert.False(Private.Get<System.Windows.Forms.Timer>(repro.Form, "tmrConnChk").Enabled);
             }
         }
 
@@ -221,7 +273,7 @@ namespace Tests
                 Assert.Equal(3, repro.Dialogs.Texts.Count(t => t == "Failed To Zero-Resetting. Please Restart the ECU again.(IGN OFF → ON)"));
                 Assert.DoesNotContain("6:OK", repro.RowTexts);
                 Assert.Contains("6:NG", repro.RowTexts);
-                Assert.EndsWith("Error:Failed To Retry Zero-Resetting.Please Try Again from First Step.", ErrorLog(box).Last());
+                Assert.EndsWith("Error:Failed To Retry Zero-Resetting.Please Try Again from First Step.", ErrorLog().Last());
             }
         }
 
@@ -264,7 +316,7 @@ namespace Tests
                             Programs.XDoTool(dialog != "" ? "windowfocus --sync " + dialog.Split('\n')[0] + " key Return" : "mousemove --window " + window + " 100 60 click 1");
                             Thread.Sleep(300);
                         }
-                        Assert.EndsWith("Error:Failed To Read the DLL File.", ErrorLog(box).Last());
+                        Assert.EndsWith("Error:Failed To Read the DLL File.", File.ReadAllLines(logFile).Last());
                     }
                     finally
                     {

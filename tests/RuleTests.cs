@@ -41,11 +41,9 @@ namespace Tests
                 Assert.Equal(0xAA55, words[80]);
                 Assert.Empty(dialogs.Texts);
 
-                // A short CSV keeps the words read before the fault and shows the error.
+                // A short CSV gives no words and shows the error.
                 File.WriteAllLines(@"Ship\short.csv", File.ReadAllLines(@"Ship\1A2B.csv").Take(4));
-                words = (int[])Private.Call(form, "ReadDataFromCSV", @"Ship\short.csv");
-                Assert.Equal(0x1A2B, words[2]);
-                Assert.Equal(0, words[3]);
+                Assert.Null(Private.Call(form, "ReadDataFromCSV", @"Ship\short.csv"));
                 Assert.Equal(new[] { "Failed To Read Data From the EEPROM Data File." }, dialogs.Texts);
 
                 // The check wants word 2 as sent and word 80 = 43605, and forgets the ID sent.
@@ -147,6 +145,10 @@ namespace Tests
             Assert.Null(ConvData.ByteArrayToString(new byte[0], 0, false, true));
             Assert.Equal(new byte[] { 0x0A, 0xFF }, ConvData.StringToByteArray("0A FF F"));
             Assert.Null(ConvData.StringToByteArray("0A,FF"));
+            // The ASCII bytes go into the caller's buffer at the offset, the rest kept.
+            byte[] buffer = { 1, 2, 3, 4, 5 };
+            Assert.True(ConvData.StrToByte("AB", 2, ref buffer, 2));
+            Assert.Equal(new byte[] { 1, 2, 0x41, 0x42, 5 }, buffer);
         }
 
         [Fact]

@@ -481,7 +481,10 @@ namespace LibConv {
                     throw (new Exception("err"));
                 }
                 temp = Encoding.ASCII.GetBytes(str);
-                byt = new byte[temp.Length];
+                // The caller's buffer is kept; one is made only when none is given.
+                if (byt == null) {
+                    byt = new byte[offset + temp.Length];
+                }
 
                 Array.Copy(temp, 0, byt, offset, temp.Length);
 

@@ -380,6 +380,11 @@ namespace ReproOds
                 {
                     int[] intReadDataFromCSV = new int[conlngBufferSizeMax];
                     intReadDataFromCSV = ReadDataFromCSV(sCkRomId.strCSVFileName);
+                    if (intReadDataFromCSV == null)
+                    {
+                        // 読込み失敗（エラー表示済み）
+                        return;
+                    }
                     stDataAryToWrite_NoLast = new int[4];
 
 
@@ -525,8 +530,7 @@ namespace ReproOds
         /// <summary>
         /// Expects one header line followed by at least 128 data lines, and takes column 8 (index
         /// 7) of each as hex, for example "00FF" becomes 255. On any failure, including too few
-        /// lines or columns, the error is shown and the array is still returned. Entries filled
-        /// before the failure keep their values, and the rest stay 0.
+        /// lines or columns, the error is shown and null is returned.
         /// </summary>
         private int[] ReadDataFromCSV(string strFilePath)
         {
@@ -559,6 +563,7 @@ namespace ReproOds
             {
                 Trace.WriteLine(Ex.StackTrace);
                 ErrHandling(constrErrMsg_FileErr_Rd_E);
+                intRecvData = null;
             }
             finally
             {
@@ -693,6 +698,8 @@ namespace ReproOds
             catch (Exception Ex)
             {
                 Trace.WriteLine(Ex.StackTrace);
+                // 対象ECUなし
+                _sCKROMID4_INFO = new sCKROMID4_INFO[0];
             }
             finally
             {
@@ -709,8 +716,8 @@ namespace ReproOds
 
         #region[処理名 ReadAndSetXMLInfo_CK]
         /// <summary>
-        /// ReadAndSetXMLInfo_CK catches its own exceptions. After a failure the ID table may be
-        /// null or only partly filled, while ReadDifinitionXML still returns true.
+        /// A failure, such as a file without ROMID entries, is passed on, so ReadDifinitionXML
+        /// returns false and leaves the ID table empty.
         /// </summary>
         private void ReadAndSetXMLInfo_CK(XMLConstructure.SettingXMLParser.CKROMID4_INFO CkRomInf)
         {
@@ -733,6 +740,7 @@ namespace ReproOds
             catch (Exception Ex)
             {
                 Trace.WriteLine(Ex.StackTrace);
+                throw;
             }
         }
         #endregion
@@ -761,6 +769,7 @@ namespace ReproOds
                     _OdsCom.EepromReadStart();
 
                     //タイマーイベント設定
+                    tmrConnChk.Tick -= new System.EventHandler(tmrConnChk_Tick);
                     tmrConnChk.Tick += new System.EventHandler(tmrConnChk_Tick);
                     tmrConnChk.Enabled = true;
                     tmrConnChk.Interval = 100;
@@ -772,6 +781,7 @@ namespace ReproOds
                     _OdsCom.EepromWriteStart();
 
                     //タイマーイベント設定
+                    tmrConnChk.Tick -= new System.EventHandler(tmrConnChk_Tick);
                     tmrConnChk.Tick += new System.EventHandler(tmrConnChk_Tick);
                     tmrConnChk.Enabled = true;
                     tmrConnChk.Interval = 100;
@@ -791,6 +801,7 @@ namespace ReproOds
                     }
 
                     //タイマーイベント設定
+                    tmrConnChk.Tick -= new System.EventHandler(tmrConnChk_Tick);
                     tmrConnChk.Tick += new System.EventHandler(tmrConnChk_Tick);
                     tmrConnChk.Enabled = true;
                     tmrConnChk.Interval = 100;
@@ -803,6 +814,7 @@ namespace ReproOds
                     _OdsCom.EepromReadStart();
 
                     //タイマーイベント設定
+                    tmrConnChk.Tick -= new System.EventHandler(tmrConnChk_Tick);
                     tmrConnChk.Tick += new System.EventHandler(tmrConnChk_Tick);
                     tmrConnChk.Enabled = true;
                     tmrConnChk.Interval = 100;
@@ -914,6 +926,7 @@ namespace ReproOds
                                 {
                                     UpDateStatusTextBox(5, "NG", true);
                                     ErrHandling(constrErrMsg_CommEstErr_E);
+                                    return;
                                 }
                             }
 
@@ -1410,7 +1423,7 @@ namespace ReproOds
                     + Environment.NewLine;
 
 
-            if (MyFile.WriteTxtFileAdd(constrErrLogName, Tool.GetEncodingType(), strErrMsg) == false)
+            if (MyFile.WriteTxtFileAdd(strPath, Tool.GetEncodingType(), strErrMsg) == false)
             {
                 MessageBox.Show(constrErrMsg_FailToWriteErrLog_E, constrErrMsg_Ttl_Err_E, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
