@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using WindowsFormsApplication39;
@@ -153,11 +154,35 @@ namespace Tests
         {
             using (Sandbox box = WithPrograms())
             {
-                File.WriteAllText(Path.Combine(box.Folder, "Win32_PnPEntity.txt"), "Name=Communications Port (COM1)\nName=USB Serial Port (COM3)\n");
+                // A device without a name is passed over.
+                File.WriteAllText(Path.Combine(box.Folder, "Win32_PnPEntity.txt"), "Name=Communications Port (COM1)\nDeviceID=ROOT\\UNNAMED\nName=USB Serial Port (COM3)\n");
                 using (Form1 form = new Form1())
                 {
                     Assert.Contains("<PortNumberIdx>2</PortNumberIdx>", File.ReadAllText(box.Setting));
                     Assert.True(ReproOdsStarted());
+                }
+            }
+        }
+
+        [Fact]
+        public void ReproOds_StartsElevatedFromVistaOn()
+        {
+            // The Windows version, as Environment.OSVersion gives it under Mono.
+            FieldInfo os = typeof(Environment).GetField("os", BindingFlags.Static | BindingFlags.NonPublic);
+            using (Sandbox box = new Sandbox())
+            using (Form1 form = new Form1())
+            {
+                try
+                {
+                    foreach (int major in new[] { 5, 6, 10 })
+                    {
+                        os.SetValue(null, new OperatingSystem(PlatformID.Win32NT, new Version(major, 0)));
+                        Assert.Equal(major >= 6, (bool)Private.Call(form, "IsAfterVistaOS"));
+                    }
+                }
+                finally
+                {
+                    os.SetValue(null, null);
                 }
             }
         }

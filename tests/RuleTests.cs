@@ -105,7 +105,8 @@ namespace Tests
             Assert.True(Tool.CheckHexChar("0aF"));
             Assert.False(Tool.CheckHexChar("0G"));
             Assert.False(Tool.CheckHexChar(null));
-            Assert.True(Tool.CheckSemicolon("a,b"));
+            Assert.True(Tool.CheckSemicolon("a;b"));
+            Assert.False(Tool.CheckSemicolon("a,b"));
             Assert.Equal(2, Tool.GetCharCounts("a,b,", ','));
             Assert.Equal("Shift_JIS", Tool.GetEncodingType().WebName, StringComparer.OrdinalIgnoreCase);
         }

@@ -9,7 +9,7 @@ using System.IO;
 
 namespace System.Management
 {
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly string className;
 
@@ -40,9 +40,14 @@ namespace System.Management
             }
             return new ManagementObjectCollection(objects);
         }
+
+        /// <summary>Nothing is held between queries.</summary>
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectCollection : IEnumerable<ManagementObject>
+    public class ManagementObjectCollection : IEnumerable<ManagementObject>, IDisposable
     {
         private readonly List<ManagementObject> objects;
 
@@ -59,6 +64,11 @@ namespace System.Management
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();
+        }
+
+        /// <summary>The objects are plain text read in full by Get.</summary>
+        public void Dispose()
+        {
         }
     }
 

@@ -326,7 +326,7 @@ namespace LibTool
 		public static Boolean CheckSemicolon(string str)
 		{
 			if (null == str) return false;
-			if (0 <= str.IndexOf(',')) return true;
+			if (0 <= str.IndexOf(';')) return true;
 			return false;
 		}
 
@@ -667,25 +667,26 @@ namespace LibTool
 			try
 			{
 				//Create a new bitmap.
-				Bitmap bmp = new Bitmap(
+				using (Bitmap bmp = new Bitmap(
 					rc.Width,
 					rc.Height,
-					PixelFormat.Format32bppArgb);
-
-				//Create a graphics object from the bitmap.
-				using ( Graphics gr = Graphics.FromImage(bmp))
+					PixelFormat.Format32bppArgb))
 				{
-					//Take the screenshot from the upper left corner to the right bottom corner.
-					gr.CopyFromScreen(
-						rc.X,
-						rc.Y,
-						0,
-						0,
-						rc.Size,
-						CopyPixelOperation.SourceCopy);
+					//Create a graphics object from the bitmap.
+					using ( Graphics gr = Graphics.FromImage(bmp))
+					{
+						//Take the screenshot from the upper left corner to the right bottom corner.
+						gr.CopyFromScreen(
+							rc.X,
+							rc.Y,
+							0,
+							0,
+							rc.Size,
+							CopyPixelOperation.SourceCopy);
+					}
+					// Always written as BMP, whatever extension the path has.
+					bmp.Save(path, ImageFormat.Bmp);
 				}
-				// Always written as BMP, whatever extension the path has.
-				bmp.Save(path, ImageFormat.Bmp);
 				bRet = true;
 			}
 			catch (Exception ex)

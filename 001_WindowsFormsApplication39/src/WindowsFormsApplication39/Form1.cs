@@ -81,12 +81,12 @@ namespace WindowsFormsApplication39
                     // Vista以降のOSの場合
                     if (IsAfterVistaOS())
                     {
-                        Process.Start(startInfo);
+                        Process.Start(startInfo)?.Dispose();
                     }
                     else
                     {
                         // Vista以前のOSの場合
-                        Process.Start("ReproOds.exe");
+                        Process.Start("ReproOds.exe")?.Dispose();
                     }
                 }
                 catch (System.ComponentModel.Win32Exception e)
@@ -184,12 +184,12 @@ namespace WindowsFormsApplication39
                     // Vista以降のOSの場合
                     if(IsAfterVistaOS())
                     {
-                        Process.Start(startInfo);
+                        Process.Start(startInfo)?.Dispose();
                     }
                     else
                     {
                         // Vista以前のOSの場合
-                        Process.Start("ReproOds.exe");
+                        Process.Start("ReproOds.exe")?.Dispose();
                     }
                 }
                 catch (System.ComponentModel.Win32Exception e)
@@ -249,10 +249,15 @@ namespace WindowsFormsApplication39
             try
             {
                 // 名前を出力
-                ManagementObjectSearcher search = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity");
-
-                foreach (ManagementObject mo in search.Get())
+                using (ManagementObjectSearcher search = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity"))
+                using (ManagementObjectCollection moc = search.Get())
+                foreach (ManagementObject mo in moc)
                 {
+                    // 名前のないデバイスは対象外
+                    if (mo["Name"] == null)
+                    {
+                        continue;
+                    }
                     Trace.WriteLine(mo["Name"].ToString());
 
                     for (int nIdx = 0; nIdx < _sAPLSETTING.CableList.Length; nIdx++)
@@ -362,12 +367,13 @@ namespace WindowsFormsApplication39
             catch (System.Exception e)
             {
                 Trace.WriteLine(e.StackTrace);
+                throw;
             }
         }
 
         /// <summary>
-        /// Returns true only for an NT platform with major version 6. Every other platform or
-        /// version returns false and only writes a console line.
+        /// Returns true only for an NT platform with major version 6 or above. Every other
+        /// platform or version returns false and only writes a console line.
         /// </summary>
         private bool IsAfterVistaOS()
         {
@@ -445,8 +451,8 @@ namespace WindowsFormsApplication39
                                         break;
                                 }
                                 break;
-                            // Only this branch sets the result. The minor-version switch below
-                            // only prints a line.
+                            // This branch and the default set the result. The minor-version switch
+                            // below only prints a line.
                             case 6:
                                 // Vister以降
                                 RetValue = true;
@@ -461,6 +467,10 @@ namespace WindowsFormsApplication39
                                         Console.WriteLine(" または Windows Server 2008 R2 です。");
                                         break;
                                 }
+                                break;
+                            default:
+                                // Windows 10 以降
+                                RetValue = (os.Version.Major > 6);
                                 break;
                         }
 
