@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using ServerAPIConnector;
 using Xunit;
 
@@ -93,6 +94,15 @@ namespace Tests
                     // Each call keeps what was there and adds its line of over 100 characters.
                     Assert.True(one > 100 && two > one + 100 && three > two + 100, one + " " + two + " " + three);
                     Assert.DoesNotContain("xxxx", File.ReadAllText(Path.Combine(folder, "ServerAPIConnector.log")));
+
+                    // A log that cannot be written fails that call alone: other threads log on.
+                    string blocked = Path.Combine(box.Folder, "blocked");
+                    Directory.CreateDirectory(Path.Combine(blocked, "ServerAPIConnector.log"));
+                    Utility.SetLogPath(blocked);
+                    Assert.Throws<UnauthorizedAccessException>(() => Utility.Log(line));
+                    Utility.SetLogPath(folder);
+                    Assert.True(Task.Run(() => Utility.Log(line)).Wait(5000));
+                    Assert.True(LogSize(folder) > three + 100);
                 }
                 using (new Ini("[Log]\r\nLOG_ENABLE=FALSE\r\n"))
                 {

@@ -164,37 +164,54 @@ namespace ServerAPIConnector
         {
 
             mut.WaitOne();
-            // Logging runs only after SetLogPath has set a path, and for any setting except
-            // exactly "FALSE".
-            if (GetLogEnable() != "FALSE" && !String.IsNullOrEmpty(LogPath))
+            try
             {
-                // The time is formatted first and then used as the format string; "{0}" survives
-                // DateTime formatting, and "hh" is the 12-hour clock with no AM or PM marker.
-                ExportEncLogFile(string.Format(DateTime.Now.ToString("[hh:mm:ss],<<==>> {0}"), logMessage));
+                // Logging runs only after SetLogPath has set a path, and for any setting except
+                // exactly "FALSE".
+                if (GetLogEnable() != "FALSE" && !String.IsNullOrEmpty(LogPath))
+                {
+                    // The time is formatted first and then used as the format string; "{0}"
+                    // survives DateTime formatting, and "hh" is the 12-hour clock with no AM or PM
+                    // marker.
+                    ExportEncLogFile(string.Format(DateTime.Now.ToString("[hh:mm:ss],<<==>> {0}"), logMessage));
+                }
             }
-            mut.ReleaseMutex();
+            finally
+            {
+                mut.ReleaseMutex();
+            }
         }
 
         public static void LogStart(string logMessage)
         {
             mut.WaitOne();
-            if (GetLogEnable() != "FALSE" && !String.IsNullOrEmpty(LogPath))
+            try
             {
-                ExportEncLogFile(string.Format(DateTime.Now.ToString("[hh:mm:ss],<<== {0}"), logMessage));
+                if (GetLogEnable() != "FALSE" && !String.IsNullOrEmpty(LogPath))
+                {
+                    ExportEncLogFile(string.Format(DateTime.Now.ToString("[hh:mm:ss],<<== {0}"), logMessage));
+                }
             }
-            mut.ReleaseMutex();
+            finally
+            {
+                mut.ReleaseMutex();
+            }
         }
 
         public static void LogEnd(string logMessage)
         {
             mut.WaitOne();
-            if (GetLogEnable() != "FALSE" && !String.IsNullOrEmpty(LogPath))
+            try
             {
-                ExportEncLogFile(string.Format(DateTime.Now.ToString("[hh:mm:ss],==>> {0}"), logMessage));
+                if (GetLogEnable() != "FALSE" && !String.IsNullOrEmpty(LogPath))
+                {
+                    ExportEncLogFile(string.Format(DateTime.Now.ToString("[hh:mm:ss],==>> {0}"), logMessage));
+                }
             }
-
-
-            mut.ReleaseMutex();
+            finally
+            {
+                mut.ReleaseMutex();
+            }
         }
 
         public static void SetLogPath(string strlogPath)
