@@ -59,7 +59,7 @@ namespace WindowsFormsApplication39
 
             int Ret = 0;
             // One scan at startup covers a cable that is already plugged in.
-            Ret = CheckDevNan();
+            Ret = CheckDevName();
 
             if (Ret != 0)
             {
@@ -164,7 +164,7 @@ namespace WindowsFormsApplication39
         private void ThreadTask()
         {
             int Ret = 0;
-            Ret = CheckDevNan();
+            Ret = CheckDevName();
 
             if (Ret != 0)
             {
@@ -219,16 +219,15 @@ namespace WindowsFormsApplication39
 
                 // GetElementsByTagName searches all descendants, not just direct children of the
                 // root.
-                XmlNodeList oldLogList = DefaultElem.GetElementsByTagName(constrSettingXML_Port_Tag);
+                XmlNodeList oldPortList = DefaultElem.GetElementsByTagName(constrSettingXML_Port_Tag);
 
-                XmlElement oldLogElement = Sxml.CreateElement(constrSettingXML_Port_Tag);
                 PortNumElem = Sxml.CreateElement(constrSettingXML_Port_Tag);
                 PortNumText = Sxml.CreateTextNode(nIdx.ToString());
                 PortNumElem.AppendChild(PortNumText);
 
                 // ReplaceChild needs the tag to be a direct child of the root. If no such element
                 // exists, Item(0) is null, the call throws and the file stays unchanged.
-                DefaultElem.ReplaceChild(PortNumElem, oldLogList.Item(0));
+                DefaultElem.ReplaceChild(PortNumElem, oldPortList.Item(0));
 
                 Sxml.Save(strSettingXML);
             }
@@ -242,7 +241,7 @@ namespace WindowsFormsApplication39
         /// Returns the COM port number of the first matching device, or 0 when nothing matches or
         /// the scan fails. Because 0 means "not found", a device on COM0 could not be reported.
         /// </summary>
-        private int CheckDevNan()
+        private int CheckDevName()
         {
             int Value = 0;
 
