@@ -121,7 +121,7 @@ namespace LibTool
 			if (nDenominator == 0) return -1;
 			// The product is formed in 64 bits, so 100000 * 100000 / 1000 gives 10000000 instead
 			// of overflowing int first. The division and the final cast truncate.
-			return (int)(((long)nNumber * nNumerator) / (long)nDenominator);
+			return (int)(((long)nNumber * nNumerator) / nDenominator);
 		}
 
 		/// <summary>
@@ -159,7 +159,7 @@ namespace LibTool
         public static double GetValForPercent(double target, int percent)
         {
             // Example: target 250 and percent 12 give 30.0.
-            return (double)((target * (int)percent) / 100.0f);
+            return (target * percent) / 100.0f;
         }
 
 

@@ -57,9 +57,8 @@ namespace WindowsFormsApplication39
                 System.Environment.Exit(0);
             }
 
-            int Ret = 0;
             // One scan at startup covers a cable that is already plugged in.
-            Ret = CheckDevName();
+            int Ret = CheckDevName();
 
             if (Ret != 0)
             {
@@ -163,8 +162,7 @@ namespace WindowsFormsApplication39
         /// </summary>
         private void ThreadTask()
         {
-            int Ret = 0;
-            Ret = CheckDevName();
+            int Ret = CheckDevName();
 
             if (Ret != 0)
             {
@@ -205,7 +203,7 @@ namespace WindowsFormsApplication39
             System.Xml.XmlElement PortNumElem;
             System.Xml.XmlText PortNumText;
             System.Xml.XmlElement DefaultElem;
-            string strSettingXML = @constrSettingXMLName;
+            string strSettingXML = constrSettingXMLName;
 
             try
             {
@@ -300,7 +298,7 @@ namespace WindowsFormsApplication39
         private bool ReadSettingXML()
         {
             bool bRetValue = false;
-            string strSettingXMLname = @constrSettingXMLName;
+            string strSettingXMLname = constrSettingXMLName;
 
             System.IO.FileStream fs = null;
             try
@@ -308,10 +306,9 @@ namespace WindowsFormsApplication39
                 // ファイルストリームを開く
                 fs = new System.IO.FileStream(strSettingXMLname, System.IO.FileMode.Open);
                 // XMLシリアライズにポインタを指す
-                XMLConstructure.SettingXMLParser.SETTING SetSetting = new XMLConstructure.SettingXMLParser.SETTING();
                 System.Xml.Serialization.XmlSerializer Seris = new System.Xml.Serialization.XmlSerializer(typeof(XMLConstructure.SettingXMLParser.SETTING));
                 // XMLファイルの中身を解析(デシリアライズ)
-                SetSetting = Seris.Deserialize(fs) as XMLConstructure.SettingXMLParser.SETTING;
+                XMLConstructure.SettingXMLParser.SETTING SetSetting = Seris.Deserialize(fs) as XMLConstructure.SettingXMLParser.SETTING;
 
                 ReadAndSetXMLInfo_SETTING(SetSetting);
 
