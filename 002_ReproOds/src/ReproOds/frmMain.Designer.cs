@@ -64,7 +64,7 @@ namespace ReproOds
             this.btnStrt.TabIndex = 0;
             this.btnStrt.Text = "Start Repro";
             this.btnStrt.UseVisualStyleBackColor = true;
-            this.btnStrt.Click += new System.EventHandler(this.button1_Click);
+            this.btnStrt.Click += new System.EventHandler(this.btnStrt_Click);
             // 
             // lblConnect_Ttl
             // 

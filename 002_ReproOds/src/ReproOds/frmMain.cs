@@ -301,8 +301,8 @@ namespace ReproOds
         #endregion
 
         // スタートボタンクリック時
-        #region [処理名 button1_Click]
-        private void button1_Click(object sender, System.EventArgs e)
+        #region [処理名 btnStrt_Click]
+        private void btnStrt_Click(object sender, System.EventArgs e)
         {
             // Disabled before the prompt so a second click cannot start a parallel sequence.
             // InitializeReproStatus enables it again.
@@ -357,9 +357,8 @@ namespace ReproOds
         private void ChkRecvedEEPParam()
         {
             sCKROMID4_UNIT_INF sCkRomId;
-            int[] intRecvData = new int[conlngBufferSizeMax];
 
-            intRecvData = _OdsCom.EepromReadGetData();
+            int[] intRecvData = _OdsCom.EepromReadGetData();
             int intRom4 = intRecvData[2];
             sCkRomId = GetTargetEEPCSV_Name(intRom4);
             // Shown as at least four uppercase hex digits, for example 26 becomes "001A".
@@ -378,8 +377,7 @@ namespace ReproOds
                 // definition file.
                 if (sCkRomId.strCSVFileName != "")
                 {
-                    int[] intReadDataFromCSV = new int[conlngBufferSizeMax];
-                    intReadDataFromCSV = ReadDataFromCSV(sCkRomId.strCSVFileName);
+                    int[] intReadDataFromCSV = ReadDataFromCSV(sCkRomId.strCSVFileName);
                     if (intReadDataFromCSV == null)
                     {
                         // 読込み失敗（エラー表示済み）
@@ -420,29 +418,28 @@ namespace ReproOds
             else
             {
                 // 最終
-                int[] intReadDataFromCSV = new int[conlngBufferSizeMax];
                 // The last entry starts from the data OdsCom holds for writing, not from a CSV;
                 // its CSV name is empty.
-                intReadDataFromCSV = _OdsCom.EepromGetWriteData();
+                int[] intWriteData = _OdsCom.EepromGetWriteData();
 
 
                 // センサチェック領域をゼロクリア
-                intReadDataFromCSV[90] = 0;
-                intReadDataFromCSV[91] = 0;
-                intReadDataFromCSV[92] = 0;
-                intReadDataFromCSV[93] = 0;
-                intReadDataFromCSV[94] = 0;
-                intReadDataFromCSV[95] = 0;
-                intReadDataFromCSV[96] = 0;
-                intReadDataFromCSV[97] = 0;
-                intReadDataFromCSV[98] = 0;
-                intReadDataFromCSV[99] = 0;
-                intReadDataFromCSV[100] = 0;
-                intReadDataFromCSV[101] = 0;
+                intWriteData[90] = 0;
+                intWriteData[91] = 0;
+                intWriteData[92] = 0;
+                intWriteData[93] = 0;
+                intWriteData[94] = 0;
+                intWriteData[95] = 0;
+                intWriteData[96] = 0;
+                intWriteData[97] = 0;
+                intWriteData[98] = 0;
+                intWriteData[99] = 0;
+                intWriteData[100] = 0;
+                intWriteData[101] = 0;
 
 
-                _OdsCom.EepromWriteRenewData(intReadDataFromCSV);
-                stintPrevCkRomId4 = intReadDataFromCSV[2];
+                _OdsCom.EepromWriteRenewData(intWriteData);
+                stintPrevCkRomId4 = intWriteData[2];
 
                 // 次ステップ移行
                 _ReproStep = ReproStep.ReproStep_EepWrite;
@@ -458,9 +455,8 @@ namespace ReproOds
         /// </summary>
         private void ChkRecvedEEPParam_Reread()
         {
-            int[] intRecvData = new int[conlngBufferSizeMax];
             sCKROMID4_UNIT_INF sCkRomId;
-            intRecvData = _OdsCom.EepromReadGetData();
+            int[] intRecvData = _OdsCom.EepromReadGetData();
             int intRom4 = intRecvData[2];
             sCkRomId = GetTargetEEPCSV_Name(intRom4);
             UpDateStatusTextBox(7, TranslateIntIDToHEXSTR(intRom4, 4), true);
@@ -548,15 +544,14 @@ namespace ReproOds
 
                 while (!cCsvParser.EndOfData)
                 {
-                    string[] AryOneLine = null;		//1行読み込んだもの 
-                    AryOneLine = cCsvParser.ReadFields();
+                    string[] AryOneLine = cCsvParser.ReadFields();		//1行読み込んだもの 
                     alAllLine.Add(AryOneLine);
                 }
 
                 for (int j = 0; j < conlngBufferSizeMax; j++)
                 {
                     // j + 1 skips the header line.
-                    intRecvData[j] = Convert.ToInt32((string)((string[])alAllLine[j + 1])[7], 16);
+                    intRecvData[j] = Convert.ToInt32(((string[])alAllLine[j + 1])[7], 16);
                 }
             }
             catch (System.Exception Ex)
@@ -610,9 +605,8 @@ namespace ReproOds
             try
             {
                 fs = new FileStream(fileName, FileMode.Open);
-                SETTING ss = new SETTING();
                 XmlSerializer x = new XmlSerializer(typeof(SETTING));
-                ss = x.Deserialize(fs) as SETTING;
+                SETTING ss = x.Deserialize(fs) as SETTING;
 
                 ReadAndSetXMLInfo_SETTING(ss);
 
@@ -687,9 +681,8 @@ namespace ReproOds
             try
             {
                 fs = new FileStream(fileName, FileMode.Open);
-                CKROMID4_INFO ss = new CKROMID4_INFO();
                 XmlSerializer x = new XmlSerializer(typeof(CKROMID4_INFO));
-                ss = x.Deserialize(fs) as CKROMID4_INFO;
+                CKROMID4_INFO ss = x.Deserialize(fs) as CKROMID4_INFO;
 
                 ReadAndSetXMLInfo_CK(ss);
 
@@ -989,8 +982,7 @@ namespace ReproOds
                             // Logged without ErrHandling, so the UI and retry state stay as they
                             // are while the retry runs.
                             OutputErrorLog(constrErrMsg_ZeroRetry_E);
-                            DialogResult dResult;
-                            dResult = MessageBox.Show(constrErrMsg_ZeroRetry_E, constrErrMsg_Ttl_Err_E, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            DialogResult dResult = MessageBox.Show(constrErrMsg_ZeroRetry_E, constrErrMsg_Ttl_Err_E, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             if (dResult == DialogResult.OK)
                             {
                                 //リトライ処理
@@ -1455,9 +1447,6 @@ namespace ReproOds
 
                 // ポート番号タグの要素コレクションを作成
                 XmlNodeList target = rootElement.GetElementsByTagName(constrSettingXML_Port_Tag);
-
-                // ポート番号要素オブジェクトを作成
-                xDoc.CreateElement(constrSettingXML_Port_Tag);
 
                 // 子要素を作成
                 childElem = xDoc.CreateElement(constrSettingXML_Port_Tag);
