@@ -169,13 +169,13 @@ namespace DrvVi2Api
         public ZeroMode OdsCom_GetZeroMode()
         {
             // The mode of the last zero write that EepromZeroStart started.
-            return ((ZeroMode)_ZeroMode);
+            return _ZeroMode;
         }
 
         // コマンド実行ステータス取得
         public CmdExecSts OdsCom_GetCmdExecSts()
         {
-            return ((CmdExecSts)_CmdExecSts);
+            return _CmdExecSts;
         }
         // コマンド実行ステータス設定
         public void OdsCom_SetCmdExecSts(CmdExecSts Sts)
@@ -253,16 +253,15 @@ namespace DrvVi2Api
         // 通信用のタイマにより一定時間間隔で呼びだされます
         public void EepromReadComm()
         {
-            long larStatus;
             long lngStatus;
 
             // An int status with the top bit set, such as the 0x8000xxxx error codes, arrives here
             // as a negative value after widening to long. This check therefore catches every error
             // code before the switch, and the switch only sees non-negative progress values.
-            larStatus = OdsGetCommStatus(); //DDL2-ECUステータス取得
+            lngStatus = OdsGetCommStatus(); //DDL2-ECUステータス取得
 
             // エラーの場合
-            if (larStatus < 0)
+            if (lngStatus < 0)
             {
                 // A negative status falls through to EepromReadEnd(false), which stops the timer
                 // and closes the port. EXECSTS_ERR is kept because FIN is only set when blnFin is
@@ -271,8 +270,6 @@ namespace DrvVi2Api
             }
             else
             {
-                lngStatus = larStatus;
-
                 // The status is matched as one whole value, not tested bit by bit. Any value not
                 // listed here, including two progress bits reported together, ends the read as an
                 // error.
@@ -425,19 +422,16 @@ namespace DrvVi2Api
         // 通信用のタイマにより一定時間間隔で呼びだされます
         public void EepromWriteComm()
         {
-            long larStatus;
             long lngStatus;
 
-            larStatus = OdsGetCommStatus(); //DDL2-ECUステータス取得
+            lngStatus = OdsGetCommStatus(); //DDL2-ECUステータス取得
 
-            if ( larStatus < 0 )
+            if ( lngStatus < 0 )
             {
                 _CmdExecSts = CmdExecSts.EXECSTS_ERR;       // 実行ステータスをエラーにします
             }
             else
             {
-                lngStatus = larStatus;
-
                 switch (lngStatus)
                 {
                     case EEP_WRITE_INFO_LNK:
@@ -540,9 +534,9 @@ namespace DrvVi2Api
             // 通信用のタイマを起動します
             EepromTimerStart();
 
-            // Only ZM_M0 picks M0. Every other ZeroMode value, including any M1/D1 variant, goes
-            // to D0.
-            if (zrMode == ZeroMode.ZM_M0)
+            // Only EEP_ZERO_MODE_M picks M0. Every other ZeroMode value, including any M1/D1
+            // variant, goes to D0.
+            if (zrMode == ZeroMode.EEP_ZERO_MODE_M)
             {
                 //通信ステータス：M0
                 OdsSetMode(conlngCommMode_EepZero_M0);
@@ -558,20 +552,17 @@ namespace DrvVi2Api
         // 通信用のタイマにより一定時間間隔で呼びだされます
         public void EepromZeroComm()
         {
-            long larStatus;
             long lngStatus;
 
-            larStatus = OdsGetCommStatus(); //DDL2-ECUステータス取得
+            lngStatus = OdsGetCommStatus(); //DDL2-ECUステータス取得
 
             // エラーの場合
-            if (larStatus < 0)
+            if (lngStatus < 0)
             {
                 _CmdExecSts = CmdExecSts.EXECSTS_ERR;       // 実行ステータスをエラーにします
                 EepromZeroEnd();
                 return;
             }
-
-            lngStatus = larStatus;
 
             // The zero sequence steps (LNK, CSET, CACT, CCHK, ASET, AIND, ACHK, PROC) are all
             // treated alike: the port stays open and the status is SEND until FIN or an unlisted
@@ -665,9 +656,8 @@ namespace DrvVi2Api
 
 		    try
 		    {
-                // The baud rate is fixed here, overriding whatever _nBaudRate held. 10400 is the
-                // same value as conlngComBps.
-                _nBaudRate = 10400;
+                // The baud rate is fixed here, overriding whatever _nBaudRate held.
+                _nBaudRate = (int)conlngComBps;
 
                 // The send and receive buffers are both _MAX_BUF_SIZE (2048). A zero handle means
                 // the port could not be opened.

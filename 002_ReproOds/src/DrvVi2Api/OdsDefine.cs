@@ -24,7 +24,5 @@ namespace DrvVi2Api
     {
         EEP_ZERO_MODE_D = 0,        // モードD (D0)
         EEP_ZERO_MODE_M,            // モードM (M0)
-        // OdsCom sends M0 only for ZM_M0, so it is the same value as EEP_ZERO_MODE_M.
-        ZM_M0 = EEP_ZERO_MODE_M,
     }
 }
