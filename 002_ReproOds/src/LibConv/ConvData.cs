@@ -326,26 +326,26 @@ namespace LibConv {
         public static ulong ByteToInt64(byte[] byData, int nOffset, bool bOrder) {
             ulong ret = 0;
 
-            uint uRenew, uCorrect;
-            uRenew = uCorrect = 0;
+            uint uHigh, uLow;
+            uHigh = uLow = 0;
            
             //Little
             if (bOrder) {
                 // Eight bytes from nOffset are needed. With true the first four are the upper
                 // half. With false the first four are the lower half, and each half is also read
                 // with the false order.
-                uRenew = ConvData.ByteToInt(byData, nOffset, bOrder);
-                uCorrect = ConvData.ByteToInt(byData, nOffset + 4, bOrder);
+                uHigh = ConvData.ByteToInt(byData, nOffset, bOrder);
+                uLow = ConvData.ByteToInt(byData, nOffset + 4, bOrder);
             } else {
-                uCorrect = ConvData.ByteToInt(byData, nOffset, bOrder);
-                uRenew = ConvData.ByteToInt(byData, nOffset + 4, bOrder);
+                uLow = ConvData.ByteToInt(byData, nOffset, bOrder);
+                uHigh = ConvData.ByteToInt(byData, nOffset + 4, bOrder);
             }
 
             // The upper half is shifted by 32 before the lower half is merged in. Both halves are
             // uint, so no sign bits are spread.
-            ret = (uRenew);
+            ret = uHigh;
             ret <<= 32;
-            ret |= (uCorrect);
+            ret |= uLow;
             
             return ret;
 
@@ -360,23 +360,23 @@ namespace LibConv {
         /// <returns></returns>
         public static byte[] Int64ToByte(ulong n64Data, bool bOrder) {
             byte[] ret = null;
-            byte[] ref_time = null;
-            byte[] correct_time = null;
+            byte[] byFirstHalf = null;
+            byte[] bySecondHalf = null;
             try {
                 ret = new byte[8];
 
                 //Little endian 64bit
                 if (bOrder) {
-                    ref_time = ConvData.IntToByte(Tool.HiDword(n64Data), bOrder);
-                    correct_time = ConvData.IntToByte(Tool.LoDword(n64Data), bOrder);
+                    byFirstHalf = ConvData.IntToByte(Tool.HiDword(n64Data), bOrder);
+                    bySecondHalf = ConvData.IntToByte(Tool.LoDword(n64Data), bOrder);
                 } else {
-                    correct_time = ConvData.IntToByte(Tool.HiDword(n64Data), bOrder);
-                    ref_time = ConvData.IntToByte(Tool.LoDword(n64Data), bOrder);
+                    bySecondHalf = ConvData.IntToByte(Tool.HiDword(n64Data), bOrder);
+                    byFirstHalf = ConvData.IntToByte(Tool.LoDword(n64Data), bOrder);
                 }
                 // Each half is four bytes, so one is copied to positions 0 to 3 and the other to 4
                 // to 7. The order depends on bOrder, mirroring ByteToInt64.
-                Array.Copy(ref_time, 0, ret, 0, ref_time.Length);
-                Array.Copy(correct_time, 0, ret, 4, correct_time.Length);
+                Array.Copy(byFirstHalf, 0, ret, 0, byFirstHalf.Length);
+                Array.Copy(bySecondHalf, 0, ret, 4, bySecondHalf.Length);
             } catch (Exception e) {
                 Trace.WriteLine(e.Message);
                 ret = null;
@@ -426,21 +426,21 @@ namespace LibConv {
         /// <returns></returns>
         public static byte[] StringToByteArray(string strData) {
             int nSize = 0;
-            int nButt = 0;
+            int nBuffSize = 0;
             byte[] bydata,pack;
             string strTemp = "";
             try {
-                nButt = strData.Length;
+                nBuffSize = strData.Length;
 
                 // The buffer is sized to the character count, which is always enough because each
                 // byte needs at least two characters.
-                bydata = new byte[nButt];
+                bydata = new byte[nBuffSize];
 
                 foreach (char ch in strData) {
                     // Only spaces are skipped. Any other separator, such as a comma, is paired
                     // into a digit pair and makes the parse fail.
                     if (' ' != ch) {
-                        strTemp += (char)ch;  
+                        strTemp += ch;  
                         if (2 <= strTemp.Length) {
                             // Every two non-space characters form one byte. A single leftover
                             // character at the end is silently dropped.
