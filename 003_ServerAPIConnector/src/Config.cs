@@ -27,7 +27,7 @@ namespace ServerAPIConnector
                 // A missing section, key or file yields the empty default rather than null; the
                 // return count is not checked, so an absent key and an empty value look the same
                 // to callers.
-                int i = GetPrivateProfileString(Section, Key, "", temp, 255, iniFileName);
+                GetPrivateProfileString(Section, Key, "", temp, 255, iniFileName);
                 return temp.ToString();
             }
             catch
@@ -58,8 +58,7 @@ namespace ServerAPIConnector
             string Temp=IniReadValue("TIMEOUT", "VALUE");
             // Int32.Parse throws on an empty or non-numeric value and on null, so a missing
             // TIMEOUT entry fails here rather than falling back to a default.
-            int iTemp = Int32.Parse(Temp);
-            return iTemp;
+            return Int32.Parse(Temp);
         }
         /*UC01URI file의 Value*/
         public string GetUC01URI()

@@ -56,7 +56,7 @@ namespace ServerAPIConnector
                 return "Can not retreive MAC address ";
 
             //convert the Mac bytes to hexadecimal strings and join them with colons
-            string[] str = new string[(int)macAddrLen];
+            string[] str = new string[macAddrLen];
             // SendARP may shrink macAddrLen, so only the bytes it reports are formatted, e.g. six
             // bytes give "00:1A:2B:3C:4D:5E".
             for (int i = 0; i < macAddrLen; i++)
